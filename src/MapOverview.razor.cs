@@ -24,8 +24,6 @@ public class MapOverview : ComponentBase
             mapElement = __value;
         });
         __builder.CloseElement();
-        // The markup filter lower-cases Type, but the marker filter in OnAfterRenderAsync compares
-        // "hotel" exactly, so both lists match only for lower-case types.
         foreach (var result in SearchResults.Where(r => r.Type.ToLowerInvariant() == "hotel" && r.Coordinate is not null))
         {
             __builder.OpenElement(6, "div");
@@ -125,7 +123,7 @@ public class MapOverview : ComponentBase
             }
         }
         // Evaluated lazily, so each Any, Min and Max below enumerates SearchResults again.
-        var hotels = SearchResults.Where(x => x.Type == "hotel" && x.Coordinate is not null);
+        var hotels = SearchResults.Where(x => x.Type.ToLowerInvariant() == "hotel" && x.Coordinate is not null);
         if (hotels.Any())
         {
             // Reached on later renders without a firstRender check, so it depends on mapModule

@@ -1,0 +1,6 @@
+namespace Dorvevel.OrchardCore.Evvelia.Shared.Models
+{
+	public class MapOverviewModel
+	{
+	}
+}
