@@ -55,8 +55,9 @@ export function zoomInOnRegion(map, regionIdsJson) {
 // The component renders a hidden .marker element with data-lat, data-lng and a .card for each
 // result, in the wrapper around the map element. A call replaces the markers of the last one.
 export function addMarkersToMap(map) {
-    markerLayers.get(map)?.eachLayer(marker => bootstrap.Popover.getInstance(marker.getElement())?.dispose());
-    markerLayers.get(map)?.remove();
+    const previous = markerLayers.get(map);
+    previous?.eachLayer(marker => bootstrap.Popover.getInstance(marker.getElement())?.dispose());
+    previous?.remove();
     const layer = L.layerGroup().addTo(map);
     for (const element of map.getContainer().parentElement.querySelectorAll('.marker')) {
         const marker = L.marker([parseFloat(element.dataset.lat), parseFloat(element.dataset.lng)]).addTo(layer);
