@@ -10,7 +10,7 @@ namespace Dorvevel.OrchardCore.Evvelia.Blazor.Components;
 /// Map with an optional marker, centre, zoom, country regions and labels, all applied once after
 /// the first render through the JS module.
 /// </summary>
-public class Map : ComponentBase
+public class Map : ComponentBase, IAsyncDisposable
 {
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
@@ -169,5 +169,25 @@ public class Map : ComponentBase
 
         navigationManager.NavigateTo(url, true);
 
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        objRef?.Dispose();
+        try
+        {
+            if (mapInstance is not null)
+            {
+                await mapInstance.DisposeAsync();
+            }
+            if (mapModule is not null)
+            {
+                await mapModule.DisposeAsync();
+            }
+        }
+        catch (JSDisconnectedException)
+        {
+            // The circuit is gone, and the JS objects went with it.
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Dorvevel.OrchardCore.Evvelia.Blazor.Components;
 /// Overview map showing hotel search results as hidden marker elements that the JS module turns
 /// into map markers with popovers.
 /// </summary>
-public class MapOverview : ComponentBase
+public class MapOverview : ComponentBase, IAsyncDisposable
 {
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
@@ -124,10 +124,10 @@ public class MapOverview : ComponentBase
         }
         // Evaluated lazily, so each Any, Min and Max below enumerates SearchResults again.
         var hotels = SearchResults.Where(x => x.Type.ToLowerInvariant() == "hotel" && x.Coordinate is not null);
-        if (hotels.Any())
+        if (hotels.Any() && mapModule is not null && mapInstance is not null)
         {
-            // Reached on later renders without a firstRender check, so it depends on mapModule
-            // having been set by the first render.
+            // Reached on later renders too; one that comes while the first render is still setting
+            // up the map skips this, and the first render adds the markers once the map is ready.
             mapInstance = await mapModule.InvokeAsync<IJSObjectReference>("addMarkersToMap", mapInstance);
             await mapModule.InvokeVoidAsync("initializePopovers");
             // Bounding box of all hotels; for example, points at (52.1, 4.3) and (51.9, 5.1) give
@@ -198,5 +198,25 @@ public class MapOverview : ComponentBase
 
         navigationManager.NavigateTo(url, true);
 
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        objRef?.Dispose();
+        try
+        {
+            if (mapInstance is not null)
+            {
+                await mapInstance.DisposeAsync();
+            }
+            if (mapModule is not null)
+            {
+                await mapModule.DisposeAsync();
+            }
+        }
+        catch (JSDisconnectedException)
+        {
+            // The circuit is gone, and the JS objects went with it.
+        }
     }
 }

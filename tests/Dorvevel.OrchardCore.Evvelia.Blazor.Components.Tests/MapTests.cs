@@ -104,6 +104,20 @@ public class MapTests : BunitContext
     }
 
     [Fact]
+    public void OverviewResultsThatArriveBeforeItsModuleReachTheMapOnceItLoads()
+    {
+        var loaded = new TaskCompletionSource();
+        Services.AddSingleton<IJSRuntime>(new SlowImport(JSInterop.JSRuntime, loaded.Task));
+        var cut = Render<MapOverview>();
+
+        cut.Render(p => p.Add(x => x.SearchResults, new[] { Result("hotel", "Dunes", 52.1f, 4.3f) }));
+        Assert.Empty(JSInterop.Invocations["addMarkersToMap"]);
+        loaded.SetResult();
+
+        cut.WaitForAssertion(() => Call("addMarkersToMap"));
+    }
+
+    [Fact]
     public void OverviewZoomsToItsRegions()
     {
         Render<MapOverview>(p => p.Add(x => x.CountryId, "1").Add(x => x.RegionIds, "3,7"));
@@ -111,6 +125,20 @@ public class MapTests : BunitContext
         Assert.Equal(Regions, Call("addRegionsLayer").Arguments[2]);
         Assert.Equal("""["3","7"]""", Call("zoomInOnRegion").Arguments[1]);
         Assert.Empty(JSInterop.Invocations["addMarkersToMap"]);
+    }
+
+    private sealed class SlowImport(IJSRuntime js, Task loaded) : IJSRuntime
+    {
+        public async ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args)
+        {
+            if (identifier == "import")
+            {
+                await loaded;
+            }
+            return await js.InvokeAsync<TValue>(identifier, args);
+        }
+
+        public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object?[]? args) => InvokeAsync<TValue>(identifier, args);
     }
 
     private sealed class SiteHandler(Dictionary<string, string> site) : HttpMessageHandler
