@@ -59,4 +59,4 @@ public class PriceRangeFilter : ComponentBase
     public int Count { get; set; }
     [Parameter]
     public bool Selected { get; set; }
-};
+}
