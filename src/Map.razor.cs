@@ -131,9 +131,7 @@ public class Map : ComponentBase, IAsyncDisposable
     {
         if (mapModule is not null && mapInstance is not null)
         {
-            // Sends the Zoom property as a string, not the argument; both hold the same value when
-            // called from OnAfterRenderAsync.
-            mapInstance = await mapModule.InvokeAsync<IJSObjectReference>("setZoom", mapInstance, Zoom);
+            mapInstance = await mapModule.InvokeAsync<IJSObjectReference>("setZoom", mapInstance, zoom);
         }
     }
 
